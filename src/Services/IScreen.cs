@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace RateMyPicture.Services
+{
+    public interface IScreen
+    {
+        Task<byte[]> CaptureScreenAsync();
+    }
+}

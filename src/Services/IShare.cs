@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace RateMyPicture.Services
+{
+    public interface IShare
+    {
+        void Share(ImageSource image);
+    }
+}

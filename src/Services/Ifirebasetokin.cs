@@ -1,0 +1,7 @@
+namespace RateMyPicture.Services
+{
+    public interface Ifirebasetokin
+    {
+        void GetToken();
+    }
+}
