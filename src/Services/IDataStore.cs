@@ -1,5 +1,5 @@
 using RateMyPicture.Models;
-using RateMyPicture.Views.RegesterFirst;
+using static RateMyPicture.Views.RegesterFirst;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -10,7 +10,7 @@ using RateMyPicture.Services;
 using Xamarin.Forms.Xaml;
 using RateMyPicture.Models;
 
-using RegesterFirst;
+using static RateMyPicture.Views.RegesterFirst;
 
 
 namespace RateMyPicture.Views

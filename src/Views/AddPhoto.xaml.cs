@@ -36,6 +36,7 @@ namespace RateMyPicture.Views
             Shell.SetNavBarIsVisible(this, false);
             InitializeComponent();
             BindingContext = new ProfileViewModle();
+            AllPicturess.ItemTemplate = new DataTemplate(LoadPictureTemplate);
             // Starting scales: the share and delete controls are visible and the logo is hidden
             // until a share starts.
             ShareDelete.ScaleTo(1);

@@ -10,6 +10,10 @@ using Xamarin.Forms.Xaml;
 using Device = Xamarin.Forms.Device;
 using Lottie.Forms;
 using RateMyPicture.Views;
+using FFImageLoading.Forms;
+using FFImageLoading;
+using Rg.Plugins.Popup.Services;
+using FFImageLoading.Transformations;
 
 namespace RateMyPicture.Views
 {
@@ -24,6 +28,8 @@ namespace RateMyPicture.Views
         public RateUsers()
         {
             Shell.SetNavBarIsVisible(this, false);
+            // Must run first, because the compiled XAML only assigns x:Name fields like RateThis
+            // and animation here.
             InitializeComponent();
             // Start with the one star animation so the view always has a file loaded before any
             // star is tapped.
