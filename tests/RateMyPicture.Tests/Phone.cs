@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Threading.Tasks;
 using Backend;
@@ -54,6 +56,22 @@ namespace RateMyPicture.Tests
             Environment.SetEnvironmentVariable("RATEMYPICTURE_GALLERY_PHOTO", path);
             return path;
         }
+
+        /// <summary>Registers a new user through the registration page and gives the shell shown.</summary>
+        protected async Task<AppShell> Register(bool male)
+        {
+            var page = (Views.RegesterFirst)Start().MainPage;
+            Click(page.FindByName<Button>(male ? "maleButton" : "FemaleButton"));
+            Click(page.FindByName<Button>("DoneButton"));
+            await Until(() => Application.Current.MainPage is AppShell, "the shell is shown");
+            return (AppShell)Application.Current.MainPage;
+        }
+
+        protected static T Tab<T>(AppShell shell, string name) where T : Page =>
+            (T)((ShellContent)shell.FindByName<Tab>(name).Items[0]).Content;
+
+        protected static IEnumerable<Element> Descendants(Element element) =>
+            ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
         protected static void Click(Button button) => ((IButtonController)button).SendClicked();
 
