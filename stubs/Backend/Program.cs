@@ -75,7 +75,6 @@ namespace Backend
         public string Url => App.Urls.First().TrimEnd('/') + "/";
 
         readonly object gate = new object();
-        int nextPictureId = 1, nextRateId = 1;
 
         public static async Task Main(string[] args)
         {
@@ -120,7 +119,7 @@ namespace Backend
                 Results.Ok(Pictures.Where(p => p.UserId == userId).OrderBy(p => p.Id).ToList())));
             app.MapPost("api/Pictures", (Picture picture) => Locked(() =>
             {
-                picture.Id = nextPictureId++;
+                picture.Id = Pictures.Select(p => p.Id).DefaultIfEmpty().Max() + 1;
                 picture.User = null;
                 Pictures.Add(picture);
                 return Results.Created($"api/Pictures/{picture.Id}", picture);
@@ -166,7 +165,7 @@ namespace Backend
                     case 4: picture.FourStar++; break;
                     case 5: picture.FiveStar++; break;
                 }
-                rate.Id = nextRateId++;
+                rate.Id = Rateers.Select(r => r.Id).DefaultIfEmpty().Max() + 1;
                 Rateers.Add(rate);
                 return Results.Created($"api/Rateers/{rate.Id}", rate);
             }));

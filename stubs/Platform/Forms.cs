@@ -82,7 +82,12 @@ namespace Xamarin.Forms
                 page.IsPlatformEnabled = true;
             if (element is VisualElement visual && Registrar.Registered.GetHandlerForObject<IElementRenderer>(visual) is IElementRenderer renderer)
                 renderer.SetElement(visual);
-            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+            var children = ((IElementController)element).LogicalChildren.ToList();
+            if (element is ShellSection section)
+                children.AddRange(section.Items);
+            if (element is ShellContent content)
+                children.Add(((IShellContentController)content).GetOrCreateContent());
+            foreach (var child in children.Distinct())
                 Realize(child);
         }
     }
@@ -103,6 +108,28 @@ namespace Xamarin.Forms
         protected override void EnableTimer()
         {
         }
+    }
+
+    // The app's own storage (the image cache), in a folder under the temporary path.
+    class FolderStorage : IIsolatedStorageFile
+    {
+        static readonly string Root = Path.Combine(Path.GetTempPath(), "RateMyPicture-storage");
+
+        static string Full(string path) => Path.Combine(Root, path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) =>
+            OpenFileAsync(path, mode, access, FileShare.Read);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 
     class PlatformServices : IPlatformServices
@@ -132,8 +159,7 @@ namespace Xamarin.Forms
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
             new HttpClient().GetStreamAsync(uri);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() =>
-            throw new NotSupportedException("No isolated storage here.");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStorage();
 
         public void OpenUriAction(Uri uri) => Console.WriteLine("Open: " + uri);
 
