@@ -55,14 +55,25 @@ namespace Xamarin.Forms
                 if (e.PropertyName == nameof(Application.MainPage))
                     Show(application.MainPage, "Page shown");
             };
-            application.ModalPushed += (sender, e) => Show(e.Modal, "Modal page shown");
+            application.ModalPushed += (sender, e) =>
+            {
+                Top(application, 1).SendDisappearing();
+                Show(e.Modal, "Modal page shown");
+            };
             application.ModalPopped += (sender, e) =>
             {
                 Console.WriteLine("Modal page closed: " + Name(e.Modal));
                 e.Modal.SendDisappearing();
-                (application.MainPage.Navigation.ModalStack.LastOrDefault() ?? application.MainPage).SendAppearing();
+                Top(application, 0).SendAppearing();
             };
             Show(application.MainPage, "Page shown");
+        }
+
+        // The page shown under the given number of modal pages from the top.
+        static Page Top(Application application, int fromTop)
+        {
+            var modals = application.MainPage.Navigation.ModalStack;
+            return modals.Count > fromTop ? modals[modals.Count - 1 - fromTop] : application.MainPage;
         }
 
         static void Show(Page page, string what)
