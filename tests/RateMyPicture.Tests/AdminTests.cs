@@ -64,8 +64,7 @@ namespace RateMyPicture.Tests
 
             Forms.AlertAnswer = true;
             Click(shown.FindByName<Button>("Delete"));
-            await Until(() => Server.Pictures.Count == 1, "the picture is deleted");
-            Assert.Empty(Server.Rateers);
+            await Until(() => Server.Pictures.Count == 1 && Server.Rateers.Count == 0, "the picture and its ratings are deleted");
 
             Click(shown.FindByName<Button>("Back"));
             Assert.Empty(Application.Current.MainPage.Navigation.ModalStack);

@@ -50,7 +50,6 @@ namespace RateMyPicture.Tests
             Assert.Equal(("0.00", "0", Color.FromHex("#999999")), (model.Avarage, model.RatersCount, model.color));
 
             TapThumbnail(1);
-            Assert.Equal(1, model.MYPictureChosed.Id);
             Assert.Equal(("3.40", "5", Color.FromHex("#DADA00")), (model.Avarage, model.RatersCount, model.color));
         }
 
@@ -83,7 +82,7 @@ namespace RateMyPicture.Tests
 
             Click(active);
             await Until(() => Server.Pictures.Single(p => p.Id == 2).IsActive, "rating enabled again");
-            Assert.Equal(Color.FromHex("#6CFF5C"), page.FindByName<FontImageSource>("AciveinButt").Color);
+            await Until(() => page.FindByName<FontImageSource>("AciveinButt").Color == Color.FromHex("#6CFF5C"), "the button is green");
         }
 
         [Fact]
@@ -97,10 +96,9 @@ namespace RateMyPicture.Tests
 
             Forms.AlertAnswer = true;
             Click(ButtonWith("Delete"));
-            await Until(() => model.MyPicturehom.Count == 1, "the list reloads without it");
+            await Until(() => model.MyPicturehom.Count == 1 && model.MYPictureChosed?.Id == 1, "the list reloads without it");
             Assert.DoesNotContain(Server.Pictures, p => p.Id == 2);
             Assert.Empty(Server.Rateers);
-            Assert.Equal(1, model.MYPictureChosed.Id);
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace RateMyPicture.Tests
         {
             var page = Tab<RateUsers>(await Register(male: true), "Ratings");
             var model = (MainViewModle)page.BindingContext;
-            await Until(() => model.MyCoins == "20" && model.ShowPicture != null, "a picture and the coins are shown");
+            await Until(() => model.MyCoins == "20" && model.ShowPicture != null && model.AddRaters, "a picture and the coins are shown");
             return (page, model);
         }
 
@@ -41,7 +41,7 @@ namespace RateMyPicture.Tests
             Click(page.FindByName<Button>("FourStar"));
             Click(page.FindByName<Button>("RateThis"));
 
-            await Until(() => model.MyCoins == "21", "one coin more");
+            await Until(() => model.MyCoins == "21" && model.AddRaters, "one coin more and the next picture");
             Assert.Equal(1, Server.Pictures.Single(p => p.Id == rated.Id).FourStar);
             var rate = Assert.Single(Server.Rateers);
             Assert.Equal(4, rate.RateNum);
@@ -70,7 +70,7 @@ namespace RateMyPicture.Tests
             var (page, model) = await Ratings();
             for (var i = 0; i < 2; i++)
             {
-                await Until(() => model.ActiveRate, "the rate buttons are back");
+                await Until(() => model.AddRaters, "the rate buttons are back");
                 Click(page.FindByName<Button>("OneStar"));
                 Click(page.FindByName<Button>("RateThis"));
                 await Until(() => Server.Rateers.Count == i + 1, "the rating is stored");
