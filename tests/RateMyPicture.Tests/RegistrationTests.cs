@@ -66,6 +66,31 @@ namespace RateMyPicture.Tests
         }
 
         [Fact]
+        public async Task WithoutTheServerRegistrationGivesTheControlsBack()
+        {
+            var page = (RegesterFirst)Start().MainPage;
+            var done = page.FindByName<Button>("DoneButton");
+            Click(page.FindByName<Button>("FemaleButton"));
+            await Server.StopAsync();
+            Click(done);
+            await Until(() => done.IsVisible && page.FindByName<Button>("maleButton").IsEnabled, "the controls are back");
+            Assert.IsType<RegesterFirst>(Application.Current.MainPage);
+            Assert.False(Settings.Regesterd);
+        }
+
+        [Fact]
+        public async Task DataStoreAnswersNullAndFalseForAnUnknownUser()
+        {
+            Start();
+            Server.Users.Add(new Backend.User { Id = "known", Coins = 3 });
+            var store = new AzureDataStore();
+            Assert.Null(await store.GetUserAsync("unknown"));
+            Assert.False(await store.CheckNewUserAsync("unknown"));
+            Assert.True(await store.CheckNewUserAsync("known"));
+            Assert.Equal(3, (await store.GetUserAsync("known")).Coins);
+        }
+
+        [Fact]
         public void TermsAndPrivacyShowTheEmbeddedTexts()
         {
             var app = Start();
