@@ -50,7 +50,7 @@ namespace RateMyPicture.Host
 
     public class MyStackLayoutRenderer : IElementRenderer
     {
-        static readonly byte[] BlankPng = Convert.FromBase64String(
+        public static readonly byte[] BlankPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==");
 
         public void SetElement(VisualElement element) =>

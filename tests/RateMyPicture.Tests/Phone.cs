@@ -48,13 +48,11 @@ namespace RateMyPicture.Tests
         protected App Start(bool admin = false) => Host.Program.Start(Server.Url, admin);
 
         /// <summary>Puts one photo file in the device's gallery.</summary>
-        protected string GalleryPhoto()
+        protected void GalleryPhoto()
         {
             var path = Path.Combine(folder, "gallery.png");
-            File.WriteAllBytes(path, Convert.FromBase64String(
-                "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg=="));
+            File.WriteAllBytes(path, Host.MyStackLayoutRenderer.BlankPng);
             Environment.SetEnvironmentVariable("RATEMYPICTURE_GALLERY_PHOTO", path);
-            return path;
         }
 
         /// <summary>Registers a new user through the registration page and gives the shell shown.</summary>
