@@ -167,6 +167,8 @@ namespace Backend
                 }
                 rate.Id = Rateers.Select(r => r.Id).DefaultIfEmpty().Max() + 1;
                 Rateers.Add(rate);
+                if (Users.FirstOrDefault(u => u.Id == rate.UserId) is User rater)
+                    rater.Coins++;
                 return Results.Created($"api/Rateers/{rate.Id}", rate);
             }));
 

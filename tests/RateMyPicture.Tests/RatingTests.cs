@@ -46,6 +46,7 @@ namespace RateMyPicture.Tests
             var rate = Assert.Single(Server.Rateers);
             Assert.Equal(4, rate.RateNum);
             Assert.Equal(Services.Settings.UserId, rate.UserId);
+            Assert.Equal(21, Server.Users.Single(u => u.Id == rate.UserId).Coins);
             var push = Assert.Single(Server.Notifications);
             Assert.Equal(("owner-token", "Someone Rated Your Picture"), (push.Token, push.Message));
             Assert.NotEqual(rated.Id, model.PictureChosed.Id);
