@@ -397,7 +397,7 @@ namespace RateMyPicture.ViewModels
                     var picchoose = await GetPic;
 
 
-                    if (GetPic != null)
+                    if (picchoose != null)
                     {
                         Pictures = new ObservableCollection<CostumPictures>(picchoose);
 
@@ -429,7 +429,7 @@ namespace RateMyPicture.ViewModels
                     var picchoose = await GetPic;
 
 
-                    if (GetPic != null)
+                    if (picchoose != null)
                     {
                         Pictures = new ObservableCollection<CostumPictures>(picchoose);
 
@@ -459,7 +459,8 @@ namespace RateMyPicture.ViewModels
             }
             catch (Exception ex)
             {
-
+                IsBusys = false;
+                NoMorePhotoToRate = true;
             }
             finally
             {
@@ -501,6 +502,7 @@ namespace RateMyPicture.ViewModels
                     if (Pictures.Count() == 0)
                     {
                         NoMorePhotoToRate = true;
+                        PhotoCount = 0;
                     }
                     else
                     {
@@ -533,6 +535,7 @@ namespace RateMyPicture.ViewModels
                     if (Pictures.Count() == 0)
                     {
                         NoMorePhotoToRate = true;
+                        PhotoCount = 0;
                     }
                     else
                     {
@@ -626,7 +629,7 @@ namespace RateMyPicture.ViewModels
 
 
             IsBusys = true;
-            MyCoins = MyThing.Coins.ToString();// we set number of coins
+            MyCoins = MyThing?.Coins.ToString();// we set number of coins
             IsBusy = true;
 
             try
@@ -721,9 +724,7 @@ namespace RateMyPicture.ViewModels
                     string message;
                     message = "Someone Rated Your Picture";
  
-                    // ConfigureAwait(false) means NextPicture and the property changes after it
-                    // may run off the UI thread.
-                    await ApiManager.SendPushNotificationToSpacificUser(PictureChosed.UserNotification, message).ConfigureAwait(false);
+                    await ApiManager.SendPushNotificationToSpacificUser(PictureChosed.UserNotification, message);
 
                    
                     NextPicture();
@@ -736,7 +737,7 @@ namespace RateMyPicture.ViewModels
             }
             catch (Exception ex)
             {
-
+                NextPicture();
             }
             finally
             {

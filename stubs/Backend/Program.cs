@@ -69,6 +69,9 @@ namespace Backend
         /// <summary>The Computer Vision stand-in's verdict on every picture.</summary>
         public bool Adult { get; set; }
 
+        /// <summary>Requests that fail with 500, as a failing server's would; none unless a test sets it.</summary>
+        public Func<HttpRequest, bool> Fails { get; set; } = request => false;
+
         public WebApplication App { get; private set; }
 
         /// <summary>The address it listens on, ending in '/'.</summary>
@@ -90,6 +93,13 @@ namespace Backend
             builder.Logging.ClearProviders();
             builder.WebHost.UseUrls(url);
             App = builder.Build();
+            App.Use(async (context, next) =>
+            {
+                if (Fails(context.Request))
+                    context.Response.StatusCode = 500;
+                else
+                    await next();
+            });
             MapRoutes(App);
             await App.StartAsync();
         }

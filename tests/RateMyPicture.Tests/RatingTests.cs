@@ -81,6 +81,42 @@ namespace RateMyPicture.Tests
         }
 
         [Fact]
+        public async Task FailedLoadsShowTheEmptyPanelAndRefreshRecovers()
+        {
+            Seed(female: 1, male: 0);
+            Server.Fails = request => request.Path.StartsWithSegments("/api/CostumPictures");
+            var model = (MainViewModle)Tab<RateUsers>(await Register(male: true), "Ratings").BindingContext;
+            await Until(() => model.NoMorePhotoToRate && model.MyCoins == "20", "no picture list: the empty panel and the coins");
+
+            Server.Fails = request => request.Method == "GET" && request.Path.Value.StartsWith("/api/Users/");
+            var page = Tab<RateUsers>((AppShell)Start().MainPage, "Ratings");
+            model = (MainViewModle)page.BindingContext;
+            await Until(() => model.NoMorePhotoToRate, "no user: the empty panel");
+            Server.Fails = request => false;
+            page.FindByName<AnimationView>("animation").Click();
+            await Until(() => !model.NoMorePhotoToRate && model.PictureChosed?.Id == 1, "the picture after a refresh");
+        }
+
+        [Fact]
+        public async Task NextAfterAnEmptyRefreshShowsTheEmptyPanel()
+        {
+            Seed(female: 2, male: 0);
+            var (page, model) = await Ratings();
+            while (model.PictureChosed != model.Pictures[0])
+                model.Next.Execute(null);
+            Click(page.FindByName<Button>("OneStar"));
+            Click(page.FindByName<Button>("RateThis"));
+            await Until(() => Server.Rateers.Count == 1 && model.AddRaters, "the first picture is rated");
+
+            Server.Pictures.ForEach(p => p.IsActive = false);
+            page.FindByName<AnimationView>("animation").Click();
+            await Until(() => model.NoMorePhotoToRate, "nothing left after the refresh");
+            var next = Task.Run(() => { model.Next.Execute(null); model.Next.Execute(null); });
+            Assert.Same(next, await Task.WhenAny(next, Task.Delay(5000)));
+            Assert.True(model.NoMorePhotoToRate);
+        }
+
+        [Fact]
         public async Task MaleButtonAndRefreshReloadTheOtherSex()
         {
             Seed(female: 1, male: 0);
