@@ -85,11 +85,13 @@ namespace RateMyPicture.Services
         public Task<bool> SendPushNotificationToSpacificUser(string deviceTokens, string Massage) =>
             SendAsync(HttpMethod.Post, "api/Notifications", new { Token = deviceTokens, Message = Massage });
 
-        public Task<bool> UploadMultiImage(PhotoUp photos)
+        public async Task<bool> UploadMultiImage(PhotoUp photos)
         {
-            var content = new MultipartFormDataContent();
-            content.Add(new StreamContent(photos.MediaFile.GetStream()), "file", photos.FileName);
-            return SendAsync(HttpMethod.Post, "api/Upload", content: content);
+            using (var content = new MultipartFormDataContent())
+            {
+                content.Add(new StreamContent(photos.MediaFile.GetStream()), "file", photos.FileName);
+                return await SendAsync(HttpMethod.Post, "api/Upload", content: content);
+            }
         }
     }
 }

@@ -54,7 +54,9 @@ namespace RateMyPicture.Views
             LoadingAnimation.IsVisible = true;
             Scaning.IsVisible = true;
 
-            var CheckMediaResult = await _computerVisionService.AnalyseImageStreamAsync(_mediaFile.GetStream());
+            var MediaStream = _mediaFile.GetStream();
+            var CheckMediaResult = await _computerVisionService.AnalyseImageStreamAsync(MediaStream);
+            MediaStream.Dispose();
 
             // Sorry, we weren't able to retrieve a mode to analyse
             if (CheckMediaResult == null)
@@ -131,6 +133,7 @@ namespace RateMyPicture.Views
                 AddPhotoButo.IsVisible = true;
                 Canclee.IsVisible = true;
                 LoadingAnimation.IsVisible = false;
+                Scaning.IsVisible = false;
             }
         }
 

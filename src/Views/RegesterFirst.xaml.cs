@@ -54,9 +54,9 @@ namespace RateMyPicture.Views
             maleButton.TextColor = Color.FromHex("#25CB26");
             maleButtonGlyph.Color = Color.FromHex("#25CB26");
             maleButton.BorderColor = Color.FromHex("#25CB26");
-            FemaleButton.TextColor = Color.FromHex("LightGray");
-            FemaleButtonGlyph.Color = Color.FromHex("LightGray");
-            FemaleButton.BorderColor = Color.FromHex("LightGray");
+            FemaleButton.TextColor = Color.LightGray;
+            FemaleButtonGlyph.Color = Color.LightGray;
+            FemaleButton.BorderColor = Color.LightGray;
             // The Male and Female flags are always set as an opposite pair. Done stays disabled
             // until one gender is chosen.
             Settings.Female = false;
@@ -70,9 +70,9 @@ namespace RateMyPicture.Views
             FemaleButton.TextColor = Color.FromHex("#25CB26");
             FemaleButtonGlyph.Color = Color.FromHex("#25CB26");
             FemaleButton.BorderColor = Color.FromHex("#25CB26");
-            maleButton.TextColor = Color.FromHex("LightGray");
-            maleButtonGlyph.Color = Color.FromHex("LightGray");
-            maleButton.BorderColor = Color.FromHex("LightGray");
+            maleButton.TextColor = Color.LightGray;
+            maleButtonGlyph.Color = Color.LightGray;
+            maleButton.BorderColor = Color.LightGray;
             Settings.Female = true;
             Settings.Male = false;
             DoneButton.IsEnabled = true;
@@ -146,7 +146,9 @@ namespace RateMyPicture.Views
             // analysed.
             if (AddPhoto.IsVisible == false)
             {
-                var result = await _computerVisionService.AnalyseImageStreamAsync(_mediaFile.GetStream());
+                var MediaStream = _mediaFile.GetStream();
+                var result = await _computerVisionService.AnalyseImageStreamAsync(MediaStream);
+                MediaStream.Dispose();
                 // A null analysis result lets registration go ahead without any adult-content
                 // verdict.
                 if (result == null)
@@ -305,8 +307,8 @@ namespace RateMyPicture.Views
                             };
 
 
-                            // When this add returns false, the animations stay visible and the
-                            // controls stay disabled. Settings.Regesterd stays unset.
+                            // When this add returns false, the controls are given back and
+                            // Settings.Regesterd stays unset.
                             if(await ApiManager.AddItemAsync(picture))
                             {
                                
@@ -326,12 +328,32 @@ namespace RateMyPicture.Views
 
                                
                             }
+                            else
+                            {
+                                LoadingAnimation.IsVisible = false;
+                                Scaning.IsVisible = false;
+                                DoneButton.IsVisible = true;
+                                maleButton.IsEnabled = true;
+                                FemaleButton.IsEnabled = true;
+                                Delete.IsEnabled = true;
+                                AddPhotoButton.IsEnabled = true;
+                            }
                            
                            
                           
 
                         }
 
+                    }
+                    else
+                    {
+                        LoadingAnimation.IsVisible = false;
+                        Scaning.IsVisible = false;
+                        DoneButton.IsVisible = true;
+                        maleButton.IsEnabled = true;
+                        FemaleButton.IsEnabled = true;
+                        Delete.IsEnabled = true;
+                        AddPhotoButton.IsEnabled = true;
                     }
                 }
             }

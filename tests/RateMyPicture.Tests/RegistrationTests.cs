@@ -71,6 +71,22 @@ namespace RateMyPicture.Tests
             var page = (RegesterFirst)Start().MainPage;
             var done = page.FindByName<Button>("DoneButton");
             Click(page.FindByName<Button>("FemaleButton"));
+
+            Server.Fails = request => request.Method == "POST" && request.Path == "/api/Users";
+            Click(done);
+            await Until(() => done.IsVisible && page.FindByName<Button>("maleButton").IsEnabled, "the controls are back when the user is refused");
+            Assert.Empty(Server.Users);
+
+            GalleryPhoto();
+            Click(page.FindByName<Button>("AddPhotoButton"));
+            await Until(() => page.FindByName<Grid>("Photo").IsVisible, "the photo is shown");
+            Server.Fails = request => request.Method == "POST" && request.Path == "/api/Pictures";
+            Click(done);
+            await Until(() => done.IsVisible && page.FindByName<Button>("maleButton").IsEnabled, "the controls are back when the picture is refused");
+            Assert.Single(Server.Users);
+            Assert.Empty(Server.Pictures);
+            Assert.False(Settings.Regesterd);
+
             await Server.StopAsync();
             Click(done);
             await Until(() => done.IsVisible && page.FindByName<Button>("maleButton").IsEnabled, "the controls are back");
