@@ -370,8 +370,8 @@ namespace RateMyPicture.ViewModels
         }
 
         /// <summary>
-        /// Flips IsActive locally before the server call; if the update fails the local flag stays
-        /// flipped and the display is not refreshed.
+        /// Flips IsActive locally before the server call; if the update fails the local flag is
+        /// flipped back and the display is not refreshed.
         /// </summary>
         private async void ActiveInactive(Picture MYPictureChosedd)
         {
@@ -385,6 +385,10 @@ namespace RateMyPicture.ViewModels
                     Vibration.Vibrate();
                     Avarageh(MYPictureChosedd);
                 }
+                else
+                {
+                    MYPictureChosedd.IsActive = true;
+                }
             }
             else
             {
@@ -395,6 +399,10 @@ namespace RateMyPicture.ViewModels
                 {
                     Vibration.Vibrate();
                     Avarageh(MYPictureChosedd);
+                }
+                else
+                {
+                    MYPictureChosedd.IsActive = false;
                 }
             }
 

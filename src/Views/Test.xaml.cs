@@ -34,8 +34,8 @@ namespace RateMyPicture.Views
 
 
         /// <summary>
-        /// Bound to the RefreshView's pull-down, so a pull reloads the list. It never clears
-        /// IsRefreshing, so the spinner may keep showing after the reload.
+        /// Bound to the RefreshView's pull-down, so a pull reloads the list; GetData clears
+        /// IsRefreshing once it is loaded.
         /// </summary>
         public ICommand RateIt => new Command((e) =>
         {
@@ -61,6 +61,7 @@ namespace RateMyPicture.Views
         async void GetData()
         {
             ItemsCollectionView.ItemsSource = await ApiManager.GetItemsAsync(false);
+            ItemsRefreshView.IsRefreshing = false;
         }
 
 

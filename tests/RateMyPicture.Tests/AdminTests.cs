@@ -70,6 +70,11 @@ namespace RateMyPicture.Tests
             Assert.Empty(Application.Current.MainPage.Navigation.ModalStack);
             var view = list.FindByName<CollectionView>("ItemsCollectionView");
             await Until(() => ((IEnumerable<Models.Picture>)view.ItemsSource).Count() == 1, "the list reloads without it");
+
+            Server.Pictures.Add(new Picture { Id = 3, UserId = "anna", MyPicture = "http://pictures/anna2.jpg", Female = true, IsActive = true });
+            var refresh = (RefreshView)list.Content;
+            refresh.IsRefreshing = true;
+            await Until(() => !refresh.IsRefreshing && ((IEnumerable<Models.Picture>)view.ItemsSource).Count() == 2, "a pull reloads the list and the spinner stops");
         }
     }
 }
